@@ -7,8 +7,8 @@ using System.IO;
 
 sealed class PathMapTable {
  // свойства
- ConfigData pmConfiguration;// конфиг
- public ConfigData Settings { get { return pmConfiguration; } set { pmConfiguration=value; } }
+ Updater pmConfiguration;// конфиг
+ public Updater Settings { get { return pmConfiguration; } set { pmConfiguration=value; } }
  DataTable pmSemicolonSeparatedAssignments;// разрезанное на части присваивание для быстрой работы
  public DataTable Table { get { return pmSemicolonSeparatedAssignments; } set { pmSemicolonSeparatedAssignments=value; } }
  string pmRootPath;// корень проекта
@@ -18,6 +18,10 @@ sealed class PathMapTable {
  //--------------------------------------------------------------------------------
  public PathMapTable() {
    InitSemicolonSeparatedAssignments();
+ }
+ public PathMapTable(Updater Configuration, string ProjectRootPath) : this() {
+   Settings=Configuration;
+   RootPath=ProjectRootPath;
  }
  #region NClientTripple
  /// <summary>
@@ -63,7 +67,7 @@ sealed class PathMapTable {
   /// <param name="Path">путь</param>
   public string ToAbsolutePath(string Path) {
     string Result=Path;
-    Result=PathHelper.PathUtil.SubstString(Result,Const.Assignment.LocalRootToken,Settings.MONProjectFolders.RootFolderPath);
+    Result=PathHelper.PathUtil.SubstString(Result,Const.Assignment.LocalRootToken,Settings.Settings.sq());
     Result=PathHelper.PathUtil.SubstString(Result,Const.Assignment.GlobalRootToken,RootPath);
     return Result;
   }
@@ -74,7 +78,7 @@ sealed class PathMapTable {
   /// <param name="Path">путь</param>
   public string ToRelativePath(string Path) {
     string Result = Path;
-    Result=PathHelper.PathUtil.SubstString(Result, Settings.MONProjectFolders.RootFolderPath, Const.Assignment.LocalRootToken);
+    Result=PathHelper.PathUtil.SubstString(Result, Settings.Settings.sq(), Const.Assignment.LocalRootToken);
     Result=PathHelper.PathUtil.SubstString(Result, RootPath, Const.Assignment.GlobalRootToken);
     return Result;
   }

@@ -134,9 +134,9 @@ internal sealed class ProjectValidator
         // Paths are trimmed and normalised once here, before any project runs, because the same
         // values are passed to the fixer for every record.
         this.SetFolderPath(this.GetFolderPath().Trim());
-        this.SetFolderPath(PathHelper.PathHelper.ss(this.GetFolderPath()));
+        this.SetFolderPath(PathHelper.PathUtil.qs(this.GetFolderPath()));
         this.SetSearchPath(this.GetSearchPath().Trim());
-        this.SetSearchPath(PathHelper.PathHelper.ss(this.GetSearchPath()));
+        this.SetSearchPath(PathHelper.PathUtil.qs(this.GetSearchPath()));
         // Only rows whose flag column is true are checked. The first project that fails ends the
         // run with false and without the closing report lines.
         foreach (DataRow row in this.GetCheckTable().Rows)
@@ -294,7 +294,7 @@ internal sealed class ProjectValidator
             return passed;
         }
         string link = string.Empty;
-        RecordFixer fixer = new RecordFixer(this.GetWorkspace(), this.projectPath);
+        PathMapTable fixer = new PathMapTable(this.GetWorkspace(), this.projectPath);
         bool failed = false;
         StringBuilder builder = new StringBuilder();
         string context = string.Empty;
@@ -317,27 +317,27 @@ internal sealed class ProjectValidator
                 if (!string.IsNullOrEmpty(link))
                 {
                     // A link the fixer rejects aborts the whole run, not only this record.
-                    if (!fixer.yk(link))
+                    if (!fixer.ImportEntries(link))
                     {
-                        this.SetLastMessage(fixer.rx());
+                        this.SetLastMessage(fixer.Message);
                         failed = true;
                         break;
                     }
                     // In doTLCMD mode the link is only reported and no record is written.
                     if (this.GetFixMode() == FixMode.doTLCMD)
                     {
-                        if (fixer.rw(out builder, context))
+                        if (fixer.FindMissingFiles(out builder, context))
                         {
                             this.AddReportLine(string.Format(builder.ToString(), new object[0]));
                         }
                     }
                     else
                     {
-                        // The record is rewritten only when rw returns true and auto-fix is off. A
+                        // The record is rewritten only when RebaseEntries returns true and auto-fix is off. A
                         // failed Update aborts the run.
-                        if (fixer.rw(this.GetFolderPath(), this.GetSearchPath(), this.GetReportEnabled(), this.GetAutoFix(), out builder, context) && !this.GetAutoFix())
+                        if (fixer.RebaseEntries(this.GetFolderPath(), this.GetSearchPath(), this.GetReportEnabled(), this.GetAutoFix(), out builder, context) && !this.GetAutoFix())
                         {
-                            link = fixer.ry();
+                            link = fixer.DescribeEntries();
                             table.set_LinksValue(StringResources.tk(0x117a0a04), link);
                             if (table.Update() != 0)
                             {
@@ -387,7 +387,7 @@ internal sealed class ProjectValidator
         }
         string value = string.Empty;
         string fieldName = string.Empty;
-        RecordFixer fixer = new RecordFixer(this.GetWorkspace(), this.projectPath);
+        PathMapTable fixer = new PathMapTable(this.GetWorkspace(), this.projectPath);
         bool failed = false;
         string context = string.Empty;
         if (table.RecCount > 0)
@@ -412,17 +412,17 @@ internal sealed class ProjectValidator
                     {
                         if (this.GetFixMode() == FixMode.doTLCMD)
                         {
-                            if (fixer.rw(value, out detail, context))
+                            if (fixer.ResolveFile(value, out detail, context))
                             {
                                 this.AddReportLine(detail);
                             }
                         }
                         else
                         {
-                            if (fixer.rw(ref value, this.GetFolderPath(), this.GetSearchPath(), this.GetReportEnabled(), this.GetAutoFix(), out detail, context) && !this.GetAutoFix())
+                            if (fixer.RebaseFile(ref value, this.GetFolderPath(), this.GetSearchPath(), this.GetReportEnabled(), this.GetAutoFix(), out detail, context) && !this.GetAutoFix())
                             {
-                                // Stores the value returned through ref by rw, only when rw
-                                // returns true and auto-fix is off.
+                                // Stores the value returned through ref by RebaseFile, only when
+                                // RebaseFile returns true and auto-fix is off.
                                 table.set_Value(fieldName, value);
                                 if (table.Update() != 0)
                                 {

@@ -13,7 +13,7 @@ internal sealed class SplashForm : Form
     private LinkLabel linkLabel;
     private Label statusLabel;
     private Panel panel;
-    private ConfigData project;
+    private Updater project;
 
     #endregion Fields 
 
@@ -28,11 +28,11 @@ internal sealed class SplashForm : Form
 
     #region Accessors (6) 
 
-    public ConfigData GetProject()
+    public Updater GetProject()
     {
         return project;
     }
-    public void SetProject(ConfigData value)
+    public void SetProject(Updater value)
     {
         project = value;
     }
@@ -76,7 +76,7 @@ internal sealed class SplashForm : Form
     {
         // SetProject must be called before the link is clicked, or GetProject returns null and
         // this line throws.
-        GetProject().mg(true);
+        GetProject().IsUpdating = true;
     }
     private void InitializeComponent()
     {

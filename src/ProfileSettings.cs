@@ -1,0 +1,52 @@
+/// <summary>
+/// What ProfileForm shows: title, text, the Yes and No button texts and whether each button shows.
+/// </summary>
+internal sealed class ProfileSettings
+{
+    private readonly string title;
+    private readonly string text;
+    private readonly string yesText;
+    private readonly string noText;
+    private readonly bool showYes;
+    private readonly bool showNo;
+
+    public ProfileSettings(string title, string text, string yesText, string noText, bool showYes, bool showNo)
+    {
+        this.title = title;
+        this.text = text;
+        this.yesText = yesText;
+        this.noText = noText;
+        this.showYes = showYes;
+        this.showNo = showNo;
+    }
+
+    public string GetFolder()
+    {
+        return this.title;
+    }
+
+    public string GetName()
+    {
+        return this.text;
+    }
+
+    public string GetUrl()
+    {
+        return this.yesText;
+    }
+
+    public string GetToken()
+    {
+        return this.noText;
+    }
+
+    public bool IsVerbose()
+    {
+        return this.showYes;
+    }
+
+    public bool IsEnabled()
+    {
+        return this.showNo;
+    }
+}

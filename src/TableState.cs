@@ -1,0 +1,10 @@
+/// <summary>
+/// Backend of a ConfigTable, fixed at construction.
+/// </summary>
+internal enum TableState
+{
+    /// <summary>A table file lies beside the given path and holds the settings.</summary>
+    doTIPD,
+    /// <summary>The INI file itself holds the settings.</summary>
+    doTIFE
+}
