@@ -5,6 +5,9 @@ using System.ComponentModel;
 
 internal sealed class ProfileForm : Form
 {
+public ProfileForm() {
+  InitializeComponent();
+}
 void InitializeComponent() {
    System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ProfileForm));
    this.toolStrip1 = new System.Windows.Forms.ToolStrip();
