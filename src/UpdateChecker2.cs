@@ -30,6 +30,10 @@ internal sealed class UpdateChecker2
     /// </summary>
     private string _upDownloadUrl;
     /// <summary>
+    /// 更新情報ファイルのURL
+    /// </summary>
+    private string _upUpdateInfoUrl;
+    /// <summary>
     /// 更新情報ファイルのバージョン
     /// </summary>
     private string _upCurrentVersion;
@@ -141,6 +145,23 @@ internal sealed class UpdateChecker2
     public void SetDownloadUrl(string fpVal)
     {
         this._upDownloadUrl = fpVal;
+    }
+    /// <summary>
+    /// 更新情報ファイルのURL　を取得します
+    /// </summary>
+    /// <returns>更新情報ファイルのURL</returns>
+    public string GetUpdateInfoUrl()
+    {
+        return this._upUpdateInfoUrl;
+    }
+    /// <summary>
+    /// 更新情報ファイルのURL　を設定します
+    /// </summary>
+    /// <param name="fpVal">更新情報ファイルのURL</param>
+    /// <returns>なし</returns>
+    public void SetUpdateInfoUrl(string fpVal)
+    {
+        this._upUpdateInfoUrl = fpVal;
     }
     /// <summary>
     /// 更新情報ファイルのバージョン　を取得します
@@ -440,7 +461,7 @@ internal sealed class UpdateChecker2
                     callback = new System.Net.Security.RemoteCertificateValidationCallback(ValidateCertificate);
                 }
                 System.Net.ServicePointManager.ServerCertificateValidationCallback = callback;
-                ObjWebClient.DownloadFile("https://update.example/s3/repdoc/update.ini", szWorkFileName);
+                ObjWebClient.DownloadFile(this.GetUpdateInfoUrl(), szWorkFileName);
             }
         }
         catch
