@@ -315,7 +315,7 @@ internal sealed class ProjectProcessor
                         if (aRegras.FindMissingFiles(out logItem, logPrefixoDoItem))
                         {
                             //Retorna para o relatório
-                            AppendLog(string.Format(logItem.ToString()));
+                            AppendLog(logItem.ToString());
                         }
                     }//fim do IF do retorno Tabela com WHERE
                     else //Processa regra do tipo Postcode
@@ -341,7 +341,7 @@ internal sealed class ProjectProcessor
                         }
                         //Retorna para o relatório
                         if (logItem.Length > 0)
-                            AppendLog(string.Format(logItem.ToString()));
+                            AppendLog(logItem.ToString());
                     }//Fim do ELSE POSTCODE
                 }//Fim do strings vazia ou nula
             } while (tB1.Next() != 1);
@@ -412,9 +412,8 @@ internal sealed class ProjectProcessor
                 //Processa os dois campos, nessa ordem.
                 for (int i = 1; i <= 2; i++)
                 {
-                    // Field 1 is handled before field 2. The break on a failed Update leaves only
-                    // this for loop: the do-while goes on to the next record, and the error flag
-                    // still makes the method return false.
+                    // Field 1 is handled before field 2. A failed Update leaves this for loop and
+                    // then the do-while, as in ProcessPhotoLink.
                     sValorOriginalACampo = (i == 1) ? Strings.rg(716102442) : Strings.rg(716102459);    //campo de trabalho.
                     sCampoValor = FieldReader.er(tB1, sValorOriginalACampo);         //Obtém o valor do campo.                        
                     if (String.IsNullOrEmpty(sCampoValor) == false)   //Se não for nula ou vazia
@@ -445,10 +444,12 @@ internal sealed class ProjectProcessor
                             }
                             //Retorna para o relatório
                             if (logItem.Length > 0)
-                                AppendLog(string.Format(logItem.ToString()));
+                                AppendLog(logItem.ToString());
                         }//Fim do else que processa postcode
                     }//Fim do IF string não é vazia...
                 }//Fim do for que trata os dois campos
+                if (erroAoGravarNaTabela)
+                    break;
             } while (tB1.Next() != 1);
         }//fim do eof
 

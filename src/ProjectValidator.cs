@@ -328,7 +328,7 @@ internal sealed class ProjectValidator
                     {
                         if (fixer.FindMissingFiles(out builder, context))
                         {
-                            this.AddReportLine(string.Format(builder.ToString(), new object[0]));
+                            this.AddReportLine(builder.ToString());
                         }
                     }
                     else
@@ -348,9 +348,7 @@ internal sealed class ProjectValidator
                         }
                         if (builder.Length > 0)
                         {
-                            // The builder text is passed as a format string, so a literal brace in
-                            // it would throw FormatException.
-                            this.AddReportLine(string.Format(builder.ToString(), new object[0]));
+                            this.AddReportLine(builder.ToString());
                         }
                     }
                 }
@@ -433,10 +431,14 @@ internal sealed class ProjectValidator
                             }
                             if (detail.Length > 0)
                             {
-                                this.AddReportLine(string.Format(detail.ToString(), new object[0]));
+                                this.AddReportLine(detail);
                             }
                         }
                     }
+                }
+                if (failed)
+                {
+                    break;
                 }
                 table.Next();
             }
