@@ -2,8 +2,8 @@ using mon2kdbe;
 using System.Windows.Forms;
 
 /// <summary>
-/// Settings store backed either by a table file beside the given path or, when no such file exists,
-/// by the INI file itself. Every Read and Write picks the backend from the state fixed at
+/// Settings store backed either by a table file beside the given path or, when no such file exists
+/// or it fails to open, by the INI file itself. Every Read and Write picks the backend from the state fixed at
 /// construction.
 /// </summary>
 internal sealed class ConfigTable : IniFile
@@ -14,8 +14,8 @@ internal sealed class ConfigTable : IniFile
     public ConfigTable(string path) : base(path)
     {
         // The table path is the given path with its extension swapped. Only if that file exists
-        // does the object switch to table mode and repoint its file path, so later GetFilePath
-        // calls return the table path.
+        // and opens does the object stay in table mode with its file path repointed, so later
+        // GetFilePath calls return the table path.
         string tablePath = System.IO.Path.ChangeExtension(base.GetFilePath(), StringResources.tk(0x117a5192));
         if (System.IO.File.Exists(tablePath))
         {
@@ -26,9 +26,10 @@ internal sealed class ConfigTable : IniFile
         {
             this.state = TableState.doTIFE;
         }
-        if (this.state == TableState.doTIPD)
+        if (this.state == TableState.doTIPD && !this.OpenTable())
         {
-            this.OpenTable();
+            this.state = TableState.doTIFE;
+            base.SetFilePath(path);
         }
     }
 
@@ -73,7 +74,10 @@ internal sealed class ConfigTable : IniFile
                     string text = FieldReader.gm(this.table, StringResources.tk(0x117a4839));
                     if (!string.IsNullOrEmpty(text))
                     {
-                        int.TryParse(text, out result);
+                        if (!int.TryParse(text, out result))
+                        {
+                            result = defaultValue;
+                        }
                     }
                 }
             }
@@ -127,7 +131,10 @@ internal sealed class ConfigTable : IniFile
                     string text = FieldReader.gm(this.table, StringResources.tk(0x117a4839));
                     if (!string.IsNullOrEmpty(text))
                     {
-                        decimal.TryParse(text, out result);
+                        if (!decimal.TryParse(text, out result))
+                        {
+                            result = defaultValue;
+                        }
                     }
                 }
             }

@@ -34,7 +34,10 @@ internal class IniFile
 		string text = ReadString(section, key, string.Empty);
 		if (text != string.Empty)
 		{
-			int.TryParse(text, out result);
+			if (!int.TryParse(text, out result))
+			{
+				result = defaultValue;
+			}
 		}
 		return result;
 	}
@@ -58,7 +61,10 @@ internal class IniFile
 		string text = ReadString(section, key, string.Empty);
 		if (text != string.Empty)
 		{
-			decimal.TryParse(text, out result);
+			if (!decimal.TryParse(text, out result))
+			{
+				result = defaultValue;
+			}
 		}
 		return result;
 	}
@@ -66,15 +72,13 @@ internal class IniFile
 	public virtual bool WriteString(string section, string key, string value)
 	{
 		bool result = false;
-		WritePrivateProfileString(section, key, value, filePath);
-		return result = true;
+		return result = WritePrivateProfileString(section, key, value, filePath) != 0;
 	}
 
 	public virtual bool WriteInt(string section, string key, int value)
 	{
 		bool result = false;
-		WritePrivateProfileString(section, key, value.ToString(), filePath);
-		return result = true;
+		return result = WritePrivateProfileString(section, key, value.ToString(), filePath) != 0;
 	}
 
 	public virtual bool WriteBool(string section, string key, bool value)
@@ -86,16 +90,14 @@ internal class IniFile
 		{
 			lpString = "True";
 		}
-		WritePrivateProfileString(section, key, lpString, filePath);
-		return result = true;
+		return result = WritePrivateProfileString(section, key, lpString, filePath) != 0;
 	}
 
 	public virtual bool WriteDecimal(string section, string key, decimal value)
 	{
 		bool result = false;
 		// This uses the current culture, as ReadDecimal's parse does.
-		WritePrivateProfileString(section, key, value.ToString(), filePath);
-		return result = true;
+		return result = WritePrivateProfileString(section, key, value.ToString(), filePath) != 0;
 	}
 
 	public string GetFilePath()

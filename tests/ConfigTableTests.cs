@@ -38,6 +38,19 @@ public class ConfigTableTests
     }
 
     [Fact]
+    public void ATableWithoutItsIndexLeavesTheSettingsInTheIniFile()
+    {
+        string path = Path.Combine(TestFolder.Create(), "settings.ini");
+        new IniFile(path).WriteString("main", "name", "value");
+        File.WriteAllText(Path.ChangeExtension(path, StringResources.tk(0x117a5192)), string.Join("\t", SectionField, KeyField, ValueField));
+
+        ConfigTable config = new ConfigTable(path);
+        Assert.Equal(path, config.GetFilePath());
+        Assert.Equal("value", config.ReadString("main", "name", "none"));
+        config.Release();
+    }
+
+    [Fact]
     public void WithoutATableFileTheIniFileHoldsTheSettings()
     {
         string path = Path.Combine(TestFolder.Create(), "settings.ini");
