@@ -72,6 +72,11 @@ internal sealed class UpdatePromptForm : System.Windows.Forms.Form
     [System.Runtime.InteropServices.DllImport("user32.dll")]
     public static extern bool SystemParametersInfo(uint uiAction, uint uiParam, uint pvParam, uint fWinIni);
     /// <summary>
+    /// システム・パラメータの値を取得するWin32 API関数
+    /// </summary>
+    [System.Runtime.InteropServices.DllImport("user32.dll")]
+    public static extern bool SystemParametersInfo(uint uiAction, uint uiParam, ref uint pvParam, uint fWinIni);
+    /// <summary>
     /// フォーカスを所定のウィンドウへ設定
     /// </summary>
     /// <param name="hWnd">ウィンドウハンドル</param>
@@ -362,14 +367,17 @@ internal sealed class UpdatePromptForm : System.Windows.Forms.Form
             // 最小化中ならフォアグラウンドのロックを解除して表示する
             if (this.WindowState == FormWindowState.Minimized)
             {
+                const int SPI_GETFOREGROUNDLOCKTIMEOUT = 0x2000;
                 const int SPI_SETFOREGROUNDLOCKTIMEOUT = 0x2001;
+                uint lockTimeout = 0;
+                SystemParametersInfo(SPI_GETFOREGROUNDLOCKTIMEOUT, 0, ref lockTimeout, 0);
                 SystemParametersInfo(SPI_SETFOREGROUNDLOCKTIMEOUT, 0, 0, 3);
                 //本ウィンドウの最小化を解除
                 ShowWindowAsync(this.Handle, 1);
                 //本ウィンドウを最前面に
                 SetForegroundWindow(this.Handle);
-                //ロックのタイムアウトを設定し直す
-                SystemParametersInfo(SPI_SETFOREGROUNDLOCKTIMEOUT, 200000, 200000, 3);
+                //ロックのタイムアウトを元の値に戻す
+                SystemParametersInfo(SPI_SETFOREGROUNDLOCKTIMEOUT, 0, lockTimeout, 3);
 
             }
             // TopMostで最前面化
