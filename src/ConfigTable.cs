@@ -3,8 +3,8 @@ using System.Windows.Forms;
 
 /// <summary>
 /// Settings store backed either by a table file beside the given path or, when no such file exists
-/// or it fails to open, by the INI file itself. Every Read and Write picks the backend from the state fixed at
-/// construction.
+/// or it fails to open, by the INI file itself. Every Read and Write picks the backend from the
+/// state fixed at construction.
 /// </summary>
 internal sealed class ConfigTable : IniFile
 {
