@@ -333,8 +333,8 @@ internal sealed class ProjectValidator
                     }
                     else
                     {
-                        // The record is rewritten only when RebaseEntries returns true and auto-fix is off. A
-                        // failed Update aborts the run.
+                        // The record is rewritten only when RebaseEntries returns true and auto-fix is
+                        // off. A failed Update aborts the run.
                         if (fixer.RebaseEntries(this.GetFolderPath(), this.GetSearchPath(), this.GetReportEnabled(), this.GetAutoFix(), out builder, context) && !this.GetAutoFix())
                         {
                             link = fixer.DescribeEntries();
