@@ -6,5 +6,5 @@ internal enum CheckLevel
     /// <summary>The links of every table.</summary>
     AllLinks = 0,
     /// <summary>The two path fields of one table.</summary>
-    doTDSE
+    PathFields
 }

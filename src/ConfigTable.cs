@@ -19,16 +19,16 @@ internal sealed class ConfigTable : IniFile
         string tablePath = System.IO.Path.ChangeExtension(base.GetFilePath(), StringResources.tk(0x117a5192));
         if (System.IO.File.Exists(tablePath))
         {
-            this.state = TableState.doTIPD;
+            this.state = TableState.TableFile;
             base.SetFilePath(tablePath);
         }
         else
         {
-            this.state = TableState.doTIFE;
+            this.state = TableState.IniFile;
         }
-        if (this.state == TableState.doTIPD && !this.OpenTable())
+        if (this.state == TableState.TableFile && !this.OpenTable())
         {
-            this.state = TableState.doTIFE;
+            this.state = TableState.IniFile;
             base.SetFilePath(path);
         }
     }
@@ -40,13 +40,13 @@ internal sealed class ConfigTable : IniFile
     public override string ReadString(string section, string key, string defaultValue)
     {
         string result = defaultValue;
-        if (this.state == TableState.doTIPD)
+        if (this.state == TableState.TableFile)
         {
             try
             {
                 if (7 == this.table.MultiSeek2(section, key))
                 {
-                    result = FieldReader.gm(this.table, StringResources.tk(0x117a4839));
+                    result = FieldReader.GetText(this.table, StringResources.tk(0x117a4839));
                 }
             }
             catch
@@ -64,14 +64,14 @@ internal sealed class ConfigTable : IniFile
     public override int ReadInt(string section, string key, int defaultValue)
     {
         int result = defaultValue;
-        if (this.state == TableState.doTIPD)
+        if (this.state == TableState.TableFile)
         {
             try
             {
                 // Same seek rule as ReadString. An empty stored value leaves the default in place.
                 if (7 == this.table.MultiSeek2(section, key))
                 {
-                    string text = FieldReader.gm(this.table, StringResources.tk(0x117a4839));
+                    string text = FieldReader.GetText(this.table, StringResources.tk(0x117a4839));
                     if (!string.IsNullOrEmpty(text))
                     {
                         if (!int.TryParse(text, out result))
@@ -96,7 +96,7 @@ internal sealed class ConfigTable : IniFile
     public override bool ReadBool(string section, string key, bool defaultValue)
     {
         bool result = defaultValue;
-        if (this.state == TableState.doTIPD)
+        if (this.state == TableState.TableFile)
         {
             try
             {
@@ -104,7 +104,7 @@ internal sealed class ConfigTable : IniFile
                 {
                     // Any stored text other than the token WriteBool stores for false reads as
                     // true, including an empty value.
-                    result = FieldReader.gm(this.table, StringResources.tk(0x117a4839)) != StringResources.tk(0x117a4829);
+                    result = FieldReader.GetText(this.table, StringResources.tk(0x117a4839)) != StringResources.tk(0x117a4829);
                 }
             }
             catch
@@ -122,13 +122,13 @@ internal sealed class ConfigTable : IniFile
     public override decimal ReadDecimal(string section, string key, decimal defaultValue)
     {
         decimal result = defaultValue;
-        if (this.state == TableState.doTIPD)
+        if (this.state == TableState.TableFile)
         {
             try
             {
                 if (7 == this.table.MultiSeek2(section, key))
                 {
-                    string text = FieldReader.gm(this.table, StringResources.tk(0x117a4839));
+                    string text = FieldReader.GetText(this.table, StringResources.tk(0x117a4839));
                     if (!string.IsNullOrEmpty(text))
                     {
                         if (!decimal.TryParse(text, out result))
@@ -158,7 +158,7 @@ internal sealed class ConfigTable : IniFile
     public override bool WriteString(string section, string key, string value)
     {
         bool result = false;
-        if (this.state == TableState.doTIPD)
+        if (this.state == TableState.TableFile)
         {
             try
             {
@@ -191,7 +191,7 @@ internal sealed class ConfigTable : IniFile
     public override bool WriteInt(string section, string key, int value)
     {
         bool result = false;
-        if (this.state == TableState.doTIPD)
+        if (this.state == TableState.TableFile)
         {
             try
             {
@@ -224,7 +224,7 @@ internal sealed class ConfigTable : IniFile
     public override bool WriteBool(string section, string key, bool value)
     {
         bool result = false;
-        if (this.state == TableState.doTIPD)
+        if (this.state == TableState.TableFile)
         {
             try
             {
@@ -259,7 +259,7 @@ internal sealed class ConfigTable : IniFile
     public override bool WriteDecimal(string section, string key, decimal value)
     {
         bool result = false;
-        if (this.state == TableState.doTIPD)
+        if (this.state == TableState.TableFile)
         {
             try
             {
@@ -295,7 +295,7 @@ internal sealed class ConfigTable : IniFile
     /// </summary>
     public void Release()
     {
-        if (this.state == TableState.doTIPD)
+        if (this.state == TableState.TableFile)
         {
             this.CloseTable();
         }

@@ -53,7 +53,7 @@ internal sealed class DirectoryScanner
     {
         bool resultado = false;
         //Montando o datatable contendo os diretórios da mídia a serem processados
-        string[] sDirs = System.IO.Directory.GetDirectories(GetProject().tu().mq(), Strings.rg(716087536));
+        string[] sDirs = System.IO.Directory.GetDirectories(GetProject().Settings.GetRootFolderPath(), Strings.rg(716087536));
         //Percorre o array adicionando cada diretório
         foreach (string sBackSlash1 in sDirs)
         {
@@ -61,14 +61,14 @@ internal sealed class DirectoryScanner
 
             // A new guid is made on every scan, so rows from separate scans never share an id.
             dr[Strings.rg(716086656)] = Guid.NewGuid();    //Cria um ID deste diretório
-            FolderInfo dFoto = new FolderInfo(string.Format(Strings.rg(716087523), PathHelper.PathUtil.qs(sBackSlash1)));
-            dr[Strings.rg(716089647)] = dFoto.__nb2b829cddccb94599175ee08(Strings.rg(716087511), Strings.rg(716087348), Strings.rg(716087321));
-            dr[Strings.rg(716091787)] = dFoto.__nb2b829cddccb94599175ee08(Strings.rg(716087511), Strings.rg(716087319), string.Empty);
-            dFoto.ll();
+            FolderInfo dFoto = new FolderInfo(string.Format(Strings.rg(716087523), PathHelper.PathUtil.EnsureTrailingSeparator(sBackSlash1)));
+            dr[Strings.rg(716089647)] = dFoto.ReadString(Strings.rg(716087511), Strings.rg(716087348), Strings.rg(716087321));
+            dr[Strings.rg(716091787)] = dFoto.ReadString(Strings.rg(716087511), Strings.rg(716087319), string.Empty);
+            dFoto.Release();
 
-            // Substring(1) drops the first character of qw's result. An empty result throws
-            // ArgumentOutOfRangeException.
-            dr[Strings.rg(716089614)] = PathHelper.PathUtil.qw(sBackSlash1).Substring(1);
+            // Substring(1) drops the first character of GetLastPartWithSeparator's result. An empty
+            // result throws ArgumentOutOfRangeException.
+            dr[Strings.rg(716089614)] = PathHelper.PathUtil.GetLastPartWithSeparator(sBackSlash1).Substring(1);
             // New rows start unflagged, and Run skips them until this column is set true.
             dr[Strings.rg(716089716)] = false;
 

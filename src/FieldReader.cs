@@ -8,7 +8,7 @@ internal static class FieldReader
     /// <summary>
     /// The field's value in the current record as text.
     /// </summary>
-    public static string gm(BFTableClass table, string field)
+    public static string GetText(BFTableClass table, string field)
     {
         return System.Convert.ToString(table.get_Value(field));
     }

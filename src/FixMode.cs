@@ -4,7 +4,7 @@
 internal enum FixMode
 {
     /// <summary>Report only; nothing is written.</summary>
-    doTLCMD,
+    ReportOnly,
     /// <summary>Rewrite the paths from the old folder to the new one.</summary>
     Rewrite
 }

@@ -67,7 +67,7 @@ sealed class PathMapTable {
   /// <param name="Path">путь</param>
   public string ToAbsolutePath(string Path) {
     string Result=Path;
-    Result=PathHelper.PathUtil.SubstString(Result,Const.Assignment.LocalRootToken,Settings.Settings.sq());
+    Result=PathHelper.PathUtil.SubstString(Result,Const.Assignment.LocalRootToken,Settings.Settings.GetRootFolderPath());
     Result=PathHelper.PathUtil.SubstString(Result,Const.Assignment.GlobalRootToken,RootPath);
     return Result;
   }
@@ -78,7 +78,7 @@ sealed class PathMapTable {
   /// <param name="Path">путь</param>
   public string ToRelativePath(string Path) {
     string Result = Path;
-    Result=PathHelper.PathUtil.SubstString(Result, Settings.Settings.sq(), Const.Assignment.LocalRootToken);
+    Result=PathHelper.PathUtil.SubstString(Result, Settings.Settings.GetRootFolderPath(), Const.Assignment.LocalRootToken);
     Result=PathHelper.PathUtil.SubstString(Result, RootPath, Const.Assignment.GlobalRootToken);
     return Result;
   }

@@ -32,7 +32,7 @@ namespace PathHelper
         /// <summary>
         /// The path with one trailing directory separator.
         /// </summary>
-        public static string qs(string path)
+        public static string EnsureTrailingSeparator(string path)
         {
             return path.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
         }
@@ -40,7 +40,7 @@ namespace PathHelper
         /// <summary>
         /// The last part of the path with its leading separator.
         /// </summary>
-        public static string qw(string path)
+        public static string GetLastPartWithSeparator(string path)
         {
             return Path.DirectorySeparatorChar + Path.GetFileName(path);
         }

@@ -81,14 +81,14 @@ ToolStripButton tsbExportToFile;
 ProfileSettings pmLocalizedStrings;// параметры
 public ProfileSettings Model { get { return pmLocalizedStrings; } set { pmLocalizedStrings = value; } }
 public void UpdateView() {
-  Text = Model.GetFolder();
-  txtPreview.Text = Model.GetName();
+  Text = Model.GetTitle();
+  txtPreview.Text = Model.GetText();
   txtPreview.SelectionStart = 0;
-  tsbXPYes.Text = Model.GetUrl();
-  tsbXPNo.Text = Model.GetToken();
+  tsbXPYes.Text = Model.GetYesText();
+  tsbXPNo.Text = Model.GetNoText();
   // visible
-  tsbXPYes.Visible = Model.IsVerbose();
-  tsbXPNo.Visible = Model.IsEnabled();
+  tsbXPYes.Visible = Model.IsYesVisible();
+  tsbXPNo.Visible = Model.IsNoVisible();
 }
 void FormPreview_Load(object sender, EventArgs e) {
   UpdateView();

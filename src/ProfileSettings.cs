@@ -20,32 +20,32 @@ internal sealed class ProfileSettings
         this.showNo = showNo;
     }
 
-    public string GetFolder()
+    public string GetTitle()
     {
         return this.title;
     }
 
-    public string GetName()
+    public string GetText()
     {
         return this.text;
     }
 
-    public string GetUrl()
+    public string GetYesText()
     {
         return this.yesText;
     }
 
-    public string GetToken()
+    public string GetNoText()
     {
         return this.noText;
     }
 
-    public bool IsVerbose()
+    public bool IsYesVisible()
     {
         return this.showYes;
     }
 
-    public bool IsEnabled()
+    public bool IsNoVisible()
     {
         return this.showNo;
     }

@@ -17,8 +17,8 @@ internal static class Program
     private static void Main(string[] args)
     {
         Application.EnableVisualStyles();
-        CheckLevel level = args[args.Length - 1] == FieldsWord ? CheckLevel.doTDSE : CheckLevel.AllLinks;
-        bool rebase = args.Length - (level == CheckLevel.doTDSE ? 1 : 0) == 3;
+        CheckLevel level = args[args.Length - 1] == FieldsWord ? CheckLevel.PathFields : CheckLevel.AllLinks;
+        bool rebase = args.Length - (level == CheckLevel.PathFields ? 1 : 0) == 3;
         Updater workspace = new Updater(args[0]);
         using (SplashForm splash = new SplashForm())
         {
@@ -39,7 +39,7 @@ internal static class Program
             string text;
             if (!rebase)
             {
-                Validate(workspace, table, FixMode.doTLCMD, level, string.Empty, string.Empty, false, out text);
+                Validate(workspace, table, FixMode.ReportOnly, level, string.Empty, string.Empty, false, out text);
             }
             else if (Validate(workspace, table, FixMode.Rewrite, level, args[1], args[2], true, out text))
             {

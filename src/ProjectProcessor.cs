@@ -122,18 +122,18 @@ internal sealed class ProjectProcessor
 
     public bool Run()
     {
-        // Returns false only when a directory fails. Stopping on tr() still writes the footer and
-        // returns true. GetProjectName and GetOutputFolder must be non-null before this call,
-        // because both are trimmed first.
+        // Returns false only when a directory fails. Stopping on StopRequested still writes the
+        // footer and returns true. GetProjectName and GetOutputFolder must be non-null before this
+        // call, because both are trimmed first.
         bool rtn = false;
         //Montando o cabeçalho do log
         AppendLog(string.Format(Strings.rg(716087296), DateTime.Now.ToString(), (GetMode() == RunMode.foto) ? Strings.rg(716090057) : Strings.rg(716089882)));
         AppendLog(string.Empty);
         //Normaliza o nome do projeto e a pasta de saída.
         SetProjectName(GetProjectName().Trim());
-        SetProjectName(PathHelper.PathUtil.qs(GetProjectName()));
+        SetProjectName(PathHelper.PathUtil.EnsureTrailingSeparator(GetProjectName()));
         SetOutputFolder(GetOutputFolder().Trim());
-        SetOutputFolder(PathHelper.PathUtil.qs(GetOutputFolder()));
+        SetOutputFolder(PathHelper.PathUtil.EnsureTrailingSeparator(GetOutputFolder()));
         //Percorre o datatable com a lista de diretórios a serem processados
         foreach (System.Data.DataRow dr in GetPageTable().Rows)
         {
@@ -146,12 +146,12 @@ internal sealed class ProjectProcessor
                     return rtn; //em caso de falha, sai do loop e retorna com false.
 
                 //Verifica se o sistema cancelou o processamento.
-                if (GetProject().tr())
+                if (GetProject().StopRequested)
                     break;
             }
         }
         //Atualiza log
-        AppendLog(GetProject().tr() ? Strings.rg(716087741) : Strings.rg(716087392));
+        AppendLog(GetProject().StopRequested ? Strings.rg(716087741) : Strings.rg(716087392));
         AppendLog(string.Empty);
         AppendLog(string.Empty);
 
@@ -165,11 +165,11 @@ internal sealed class ProjectProcessor
         bool rtn = false;
         // basePath is kept in a field because both link handlers build their PathMapTable from it.
         // It must be set before the link loop below runs.
-        basePath = string.Format(Strings.rg(716087792), GetProject().tu().mq(), diretorio);
+        basePath = string.Format(Strings.rg(716087792), GetProject().Settings.GetRootFolderPath(), diretorio);
         List<string> linkInfos = new List<string>();
 
         // Media mode reads one link table per directory. Photo mode reads the fixed list below
-        // plus fourteen entries for each guid returned by mg.
+        // plus fourteen entries for each guid returned by GetRecentFolders.
         if (GetMode() == RunMode.midia)
         {
             linkInfos.Add(string.Format(Strings.rg(716087781), basePath, diretorio));
@@ -192,7 +192,7 @@ internal sealed class ProjectProcessor
             string instrucoes = string.Empty;
             // Each guid adds the fourteen entries of AddLinkInfos, e.g. 18 fixed entries plus 3
             // guids gives 60 entries and a progress total of 60.
-            foreach (string guid in GetProject().mg(basePath, false, DateTime.MinValue))
+            foreach (string guid in GetProject().GetRecentFolders(basePath, false, DateTime.MinValue))
             {
                 instrucoes = string.Format(Strings.rg(716103610), basePath, guid);
                 AddLinkInfos(ref linkInfos, instrucoes, guid, diretorio);
@@ -205,7 +205,7 @@ internal sealed class ProjectProcessor
         {
             // The counter starts at 1 and is raised only after an item succeeds, so the progress
             // reads 1 of 60 for the first item and 60 of 60 for the last.
-            GetProject().mh(string.Format(Strings.rg(716103592), diretorio, contador.ToString(), linkInfos.Count.ToString()));
+            GetProject().SetStatus(string.Format(Strings.rg(716103592), diretorio, contador.ToString(), linkInfos.Count.ToString()));
             if (GetMode() == RunMode.midia)
             {
                 // One failing link ends this directory and, through Run, all remaining
@@ -220,7 +220,7 @@ internal sealed class ProjectProcessor
             contador++;
 
             //Verifica se o sistema cancelou o processamento.
-            if (GetProject().tr())
+            if (GetProject().StopRequested)
                 break;
         }
 
@@ -238,8 +238,8 @@ internal sealed class ProjectProcessor
     private bool ProcessPhotoLink(string linkInfo)
     {
         // Rewrites the links field of each record in one table. Returns true when the table file
-        // is absent, when all records are done, or when tr() stops the loop. Returns false when
-        // the open, ImportEntries or Update fails.
+        // is absent, when all records are done, or when StopRequested stops the loop. Returns false
+        // when the open, ImportEntries or Update fails.
         bool resultado = false;
         //Definindo/obtendo as informações do diretório de foto
         //Convenção do linkInfo: {diretorio}|{tabela}|{guid}|{criterioBusca}|{criterioAtualizacao}
@@ -290,11 +290,11 @@ internal sealed class ProjectProcessor
                 // Lets pending UI events run between records during a long table.
                 System.Windows.Forms.Application.DoEvents();
                 //Verifica se o sistema cancelou o processamento.
-                if (GetProject().tr())
+                if (GetProject().StopRequested)
                     break;
                 // The prefix is rebuilt for each record, so each log line carries that record's
                 // own value of the sTabela field.
-                logPrefixoDoItem = string.Format(Strings.rg(716102259), (sCriterioBusca == Strings.rg(716102245)) ? Strings.rg(716102223) : Strings.rg(716102226), sCriterioAtualiza, sGuidT1, FieldReader.er(tB1, sTabela));
+                logPrefixoDoItem = string.Format(Strings.rg(716102259), (sCriterioBusca == Strings.rg(716102245)) ? Strings.rg(716102223) : Strings.rg(716102226), sCriterioAtualiza, sGuidT1, FieldReader.GetText(tB1, sTabela));
                 meurl = tB1.get_LinksValue(Strings.rg(716102588));    //Obtém a url
 
                 if (string.IsNullOrEmpty(meurl) == false)   //Se não for nula ou vazia
@@ -405,9 +405,9 @@ internal sealed class ProjectProcessor
             {
                 System.Windows.Forms.Application.DoEvents();
                 //Verifica se o sistema cancelou o processamento.
-                if (GetProject().tr())
+                if (GetProject().StopRequested)
                     break;
-                logPrefixoDoItem = string.Format(Strings.rg(716102259), (sCriterioBusca == Strings.rg(716102245)) ? Strings.rg(716102223) : Strings.rg(716102226), sCriterioAtualiza, sGuidT1, FieldReader.er(tB1, sTabela));
+                logPrefixoDoItem = string.Format(Strings.rg(716102259), (sCriterioBusca == Strings.rg(716102245)) ? Strings.rg(716102223) : Strings.rg(716102226), sCriterioAtualiza, sGuidT1, FieldReader.GetText(tB1, sTabela));
 
                 //Processa os dois campos, nessa ordem.
                 for (int i = 1; i <= 2; i++)
@@ -415,7 +415,7 @@ internal sealed class ProjectProcessor
                     // Field 1 is handled before field 2. A failed Update leaves this for loop and
                     // then the do-while, as in ProcessPhotoLink.
                     sValorOriginalACampo = (i == 1) ? Strings.rg(716102442) : Strings.rg(716102459);    //campo de trabalho.
-                    sCampoValor = FieldReader.er(tB1, sValorOriginalACampo);         //Obtém o valor do campo.                        
+                    sCampoValor = FieldReader.GetText(tB1, sValorOriginalACampo);         //Obtém o valor do campo.                        
                     if (String.IsNullOrEmpty(sCampoValor) == false)   //Se não for nula ou vazia
                     {
                         if (GetSettings() == PageSettings.sql)

@@ -129,14 +129,14 @@ internal sealed class ProjectValidator
     public bool Run()
     {
         DateTime startTime = DateTime.Now;
-        this.AddReportLine(string.Format(StringResources.tk(0x117a10cf), startTime.ToString(), (this.GetCheckLevel() == 0) ? StringResources.tk(0x117a1960) : StringResources.tk(0x117a1955)));
+        this.AddReportLine(string.Format(StringResources.tk(0x117a10cf), startTime.ToString(), (this.GetCheckLevel() == CheckLevel.AllLinks) ? StringResources.tk(0x117a1960) : StringResources.tk(0x117a1955)));
         this.AddReportLine(string.Empty);
         // Paths are trimmed and normalised once here, before any project runs, because the same
         // values are passed to the fixer for every record.
         this.SetFolderPath(this.GetFolderPath().Trim());
-        this.SetFolderPath(PathHelper.PathUtil.qs(this.GetFolderPath()));
+        this.SetFolderPath(PathHelper.PathUtil.EnsureTrailingSeparator(this.GetFolderPath()));
         this.SetSearchPath(this.GetSearchPath().Trim());
-        this.SetSearchPath(PathHelper.PathUtil.qs(this.GetSearchPath()));
+        this.SetSearchPath(PathHelper.PathUtil.EnsureTrailingSeparator(this.GetSearchPath()));
         // Only rows whose flag column is true are checked. The first project that fails ends the
         // run with false and without the closing report lines.
         foreach (DataRow row in this.GetCheckTable().Rows)
@@ -147,15 +147,15 @@ internal sealed class ProjectValidator
                 {
                     return false;
                 }
-                // IsUpdating acts as a stop request. It is tested after each project and also
-                // selects the closing report line.
-                if (this.GetWorkspace().IsUpdating)
+                // The stop request is tested after each project and also selects the closing report
+                // line.
+                if (this.GetWorkspace().StopRequested)
                 {
                     break;
                 }
             }
         }
-        this.AddReportLine(this.GetWorkspace().IsUpdating ? StringResources.tk(0x117a1000) : StringResources.tk(0x117a102f));
+        this.AddReportLine(this.GetWorkspace().StopRequested ? StringResources.tk(0x117a1000) : StringResources.tk(0x117a102f));
         this.AddReportLine(string.Empty);
         this.AddReportLine(string.Empty);
         return true;
@@ -174,7 +174,7 @@ internal sealed class ProjectValidator
     private bool CheckProject(string name)
     {
         bool done = false;
-        this.projectPath = string.Format(StringResources.tk(0x117a105f), this.GetWorkspace().Settings.sq(), name);
+        this.projectPath = string.Format(StringResources.tk(0x117a105f), this.GetWorkspace().Settings.GetRootFolderPath(), name);
         string tablePath = this.projectPath + StringResources.tk(0x117a11a8);
         BFTableClass projectTable = new BFTableClass();
         if (0 != projectTable.Open(tablePath))
@@ -184,9 +184,9 @@ internal sealed class ProjectValidator
             return done;
         }
         List<string> entries = new List<string>();
-        // At level doTDSE a single entry is checked with CheckFields. Every other level builds the
-        // full list and checks it with CheckLinks.
-        if (this.GetCheckLevel() == CheckLevel.doTDSE)
+        // At level PathFields a single entry is checked with CheckFields. Every other level builds
+        // the full list and checks it with CheckLinks.
+        if (this.GetCheckLevel() == CheckLevel.PathFields)
         {
             entries.Add(string.Format(StringResources.tk(0x117a11bf), this.projectPath, name));
         }
@@ -227,7 +227,7 @@ internal sealed class ProjectValidator
         foreach (string entry in entries)
         {
             this.GetWorkspace().SetStatus(string.Format(StringResources.tk(0x117a166a), name, index.ToString(), entries.Count.ToString()));
-            bool passed = (this.GetCheckLevel() == CheckLevel.doTDSE) ? this.CheckFields(entry) : this.CheckLinks(entry);
+            bool passed = (this.GetCheckLevel() == CheckLevel.PathFields) ? this.CheckFields(entry) : this.CheckLinks(entry);
             if (!passed)
             {
                 if (projectTable != null)
@@ -238,7 +238,7 @@ internal sealed class ProjectValidator
                 return done;
             }
             index++;
-            if (this.GetWorkspace().IsUpdating)
+            if (this.GetWorkspace().StopRequested)
             {
                 break;
             }
@@ -308,11 +308,11 @@ internal sealed class ProjectValidator
                 // Pumps messages so the UI stays responsive and a stop request can be seen.
                 // Stopping partway through a table still returns true.
                 Application.DoEvents();
-                if (this.GetWorkspace().IsUpdating)
+                if (this.GetWorkspace().StopRequested)
                 {
                     break;
                 }
-                context = string.Format(StringResources.tk(0x117a0ac3), (kind == StringResources.tk(0x117a0a2d)) ? StringResources.tk(0x117a0a37) : StringResources.tk(0x117a0a22), caption, title, FieldReader.gm(table, idField));
+                context = string.Format(StringResources.tk(0x117a0ac3), (kind == StringResources.tk(0x117a0a2d)) ? StringResources.tk(0x117a0a37) : StringResources.tk(0x117a0a22), caption, title, FieldReader.GetText(table, idField));
                 link = table.get_LinksValue(StringResources.tk(0x117a0a04));
                 if (!string.IsNullOrEmpty(link))
                 {
@@ -323,8 +323,8 @@ internal sealed class ProjectValidator
                         failed = true;
                         break;
                     }
-                    // In doTLCMD mode the link is only reported and no record is written.
-                    if (this.GetFixMode() == FixMode.doTLCMD)
+                    // In ReportOnly mode the link is only reported and no record is written.
+                    if (this.GetFixMode() == FixMode.ReportOnly)
                     {
                         if (fixer.FindMissingFiles(out builder, context))
                         {
@@ -395,20 +395,20 @@ internal sealed class ProjectValidator
             {
                 string detail;
                 Application.DoEvents();
-                if (this.GetWorkspace().IsUpdating)
+                if (this.GetWorkspace().StopRequested)
                 {
                     break;
                 }
-                context = string.Format(StringResources.tk(0x117a0ac3), (kind == StringResources.tk(0x117a0a2d)) ? StringResources.tk(0x117a0a37) : StringResources.tk(0x117a0a22), caption, title, FieldReader.gm(table, idField));
+                context = string.Format(StringResources.tk(0x117a0ac3), (kind == StringResources.tk(0x117a0a2d)) ? StringResources.tk(0x117a0a37) : StringResources.tk(0x117a0a22), caption, title, FieldReader.GetText(table, idField));
                 // Pass 1 reads the first path field and pass 2 the second. An empty value is
                 // skipped.
                 for (int pass = 1; pass <= 2; pass++)
                 {
                     fieldName = (pass == 1) ? StringResources.tk(0x117a0b9a) : StringResources.tk(0x117a0b8b);
-                    value = FieldReader.gm(table, fieldName);
+                    value = FieldReader.GetText(table, fieldName);
                     if (!string.IsNullOrEmpty(value))
                     {
-                        if (this.GetFixMode() == FixMode.doTLCMD)
+                        if (this.GetFixMode() == FixMode.ReportOnly)
                         {
                             if (fixer.ResolveFile(value, out detail, context))
                             {

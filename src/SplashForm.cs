@@ -76,7 +76,7 @@ internal sealed class SplashForm : Form
     {
         // SetProject must be called before the link is clicked, or GetProject returns null and
         // this line throws.
-        GetProject().IsUpdating = true;
+        GetProject().StopRequested = true;
     }
     private void InitializeComponent()
     {

@@ -4,7 +4,7 @@
 internal enum TableState
 {
     /// <summary>A table file lies beside the given path and holds the settings.</summary>
-    doTIPD,
+    TableFile,
     /// <summary>The INI file itself holds the settings.</summary>
-    doTIFE
+    IniFile
 }

@@ -23,7 +23,7 @@ internal sealed class Updater
     /// <summary>
     /// The stop request: set by the splash's link, tested by the validator between records.
     /// </summary>
-    public bool IsUpdating { get; set; }
+    public bool StopRequested { get; set; }
 
     /// <summary>
     /// Shows the progress text on the SplashForm whose project is this workspace.

@@ -13,7 +13,7 @@ internal sealed class UpdaterSettings
     /// <summary>
     /// The folder that holds the project folders.
     /// </summary>
-    public string sq()
+    public string GetRootFolderPath()
     {
         return this.rootFolder;
     }

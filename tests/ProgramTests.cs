@@ -21,7 +21,7 @@ public class ProgramTests
         Assert.True((bool)row[StringResources.tk(0x117a1987)]);
 
         string text;
-        Assert.False(Program.Validate(workspace, table, FixMode.doTLCMD, CheckLevel.AllLinks, string.Empty, string.Empty, false, out text));
+        Assert.False(Program.Validate(workspace, table, FixMode.ReportOnly, CheckLevel.AllLinks, string.Empty, string.Empty, false, out text));
         string tablePath = string.Format(StringResources.tk(0x117a105f), root, name) + StringResources.tk(0x117a11a8);
         Assert.Equal(string.Format(StringResources.tk(0x117a506e), tablePath), text);
     }

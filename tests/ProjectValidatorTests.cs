@@ -15,7 +15,7 @@ public class ProjectValidatorTests
         table.Columns.Add(StringResources.tk(0x117a1987), typeof(bool));
         table.Rows.Add("missing", false);
 
-        ProjectValidator validator = new ProjectValidator(workspace, table, FixMode.doTLCMD, CheckLevel.AllLinks);
+        ProjectValidator validator = new ProjectValidator(workspace, table, FixMode.ReportOnly, CheckLevel.AllLinks);
         validator.SetFolderPath(string.Empty);
         validator.SetSearchPath(string.Empty);
         Assert.True(validator.Run());
@@ -35,11 +35,11 @@ public class ProjectValidatorTests
         });
         string entry = tablePath + "|id|title|kind|caption";
 
-        ProjectValidator links = new ProjectValidator(new Updater(folder), new DataTable(), FixMode.doTLCMD, CheckLevel.AllLinks);
+        ProjectValidator links = new ProjectValidator(new Updater(folder), new DataTable(), FixMode.ReportOnly, CheckLevel.AllLinks);
         Assert.True(Check(links, "CheckLinks", entry));
         Assert.Contains(folder + "/old/{a}.txt", links.GetReport());
 
-        ProjectValidator fields = new ProjectValidator(new Updater(folder), new DataTable(), FixMode.Rewrite, CheckLevel.doTDSE);
+        ProjectValidator fields = new ProjectValidator(new Updater(folder), new DataTable(), FixMode.Rewrite, CheckLevel.PathFields);
         fields.SetFolderPath(folder + "/old/");
         fields.SetSearchPath(folder + "/new/");
         Assert.True(Check(fields, "CheckFields", entry));

@@ -19,7 +19,7 @@ public class UpdaterTests
 
             LinkLabel link = (LinkLabel)typeof(SplashForm).GetField("linkLabel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(splash);
             typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
-            Assert.True(workspace.IsUpdating);
+            Assert.True(workspace.StopRequested);
         }
     }
 
