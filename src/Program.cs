@@ -82,10 +82,10 @@ internal static class Program
     internal static bool Validate(Updater workspace, DataTable table, FixMode mode, CheckLevel level, string oldFolder, string newFolder, bool dryRun, out string text)
     {
         ProjectValidator validator = new ProjectValidator(workspace, table, mode, level);
-        validator.SetFolderPath(oldFolder);
-        validator.SetSearchPath(newFolder);
-        validator.SetReportEnabled(true);
-        validator.SetAutoFix(dryRun);
+        validator.SetOldFolder(oldFolder);
+        validator.SetNewFolder(newFolder);
+        validator.SetPreValidate(true);
+        validator.SetDryRun(dryRun);
         bool done = validator.Run();
         text = done ? validator.GetReport() : validator.GetLastMessage();
         return done;

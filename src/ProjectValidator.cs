@@ -17,10 +17,10 @@ internal sealed class ProjectValidator
     private DataTable checkTable;
     private FixMode fixMode;
     private CheckLevel checkLevel;
-    private bool reportEnabled;
-    private bool autoFix;
-    private string folderPath;
-    private string searchPath;
+    private bool preValidate;
+    private bool dryRun;
+    private string oldFolder;
+    private string newFolder;
     private string lastMessage;
 
     public ProjectValidator(Updater workspace, DataTable checkTable, FixMode fixMode, CheckLevel checkLevel)
@@ -76,44 +76,44 @@ internal sealed class ProjectValidator
         return this.report.ToString();
     }
 
-    public bool GetReportEnabled()
+    public bool GetPreValidate()
     {
-        return this.reportEnabled;
+        return this.preValidate;
     }
 
-    public void SetReportEnabled(bool reportEnabled)
+    public void SetPreValidate(bool preValidate)
     {
-        this.reportEnabled = reportEnabled;
+        this.preValidate = preValidate;
     }
 
-    public bool GetAutoFix()
+    public bool GetDryRun()
     {
-        return this.autoFix;
+        return this.dryRun;
     }
 
-    public void SetAutoFix(bool autoFix)
+    public void SetDryRun(bool dryRun)
     {
-        this.autoFix = autoFix;
+        this.dryRun = dryRun;
     }
 
-    public string GetFolderPath()
+    public string GetOldFolder()
     {
-        return this.folderPath;
+        return this.oldFolder;
     }
 
-    public void SetFolderPath(string folderPath)
+    public void SetOldFolder(string oldFolder)
     {
-        this.folderPath = folderPath;
+        this.oldFolder = oldFolder;
     }
 
-    public string GetSearchPath()
+    public string GetNewFolder()
     {
-        return this.searchPath;
+        return this.newFolder;
     }
 
-    public void SetSearchPath(string searchPath)
+    public void SetNewFolder(string newFolder)
     {
-        this.searchPath = searchPath;
+        this.newFolder = newFolder;
     }
 
     public string GetLastMessage()
@@ -133,10 +133,10 @@ internal sealed class ProjectValidator
         this.AddReportLine(string.Empty);
         // Paths are trimmed and normalised once here, before any project runs, because the same
         // values are passed to the fixer for every record.
-        this.SetFolderPath(this.GetFolderPath().Trim());
-        this.SetFolderPath(PathHelper.PathUtil.EnsureTrailingSeparator(this.GetFolderPath()));
-        this.SetSearchPath(this.GetSearchPath().Trim());
-        this.SetSearchPath(PathHelper.PathUtil.EnsureTrailingSeparator(this.GetSearchPath()));
+        this.SetOldFolder(this.GetOldFolder().Trim());
+        this.SetOldFolder(PathHelper.PathUtil.EnsureTrailingSeparator(this.GetOldFolder()));
+        this.SetNewFolder(this.GetNewFolder().Trim());
+        this.SetNewFolder(PathHelper.PathUtil.EnsureTrailingSeparator(this.GetNewFolder()));
         // Only rows whose flag column is true are checked. The first project that fails ends the
         // run with false and without the closing report lines.
         foreach (DataRow row in this.GetCheckTable().Rows)
@@ -333,9 +333,9 @@ internal sealed class ProjectValidator
                     }
                     else
                     {
-                        // The record is rewritten only when RebaseEntries returns true and auto-fix is
-                        // off. A failed Update aborts the run.
-                        if (fixer.RebaseEntries(this.GetFolderPath(), this.GetSearchPath(), this.GetReportEnabled(), this.GetAutoFix(), out builder, context) && !this.GetAutoFix())
+                        // The record is rewritten only when RebaseEntries returns true and this is no
+                        // dry run. A failed Update aborts the run.
+                        if (fixer.RebaseEntries(this.GetOldFolder(), this.GetNewFolder(), this.GetPreValidate(), this.GetDryRun(), out builder, context) && !this.GetDryRun())
                         {
                             link = fixer.DescribeEntries();
                             table.set_LinksValue(StringResources.tk(0x117a0a04), link);
@@ -417,10 +417,10 @@ internal sealed class ProjectValidator
                         }
                         else
                         {
-                            if (fixer.RebaseFile(ref value, this.GetFolderPath(), this.GetSearchPath(), this.GetReportEnabled(), this.GetAutoFix(), out detail, context) && !this.GetAutoFix())
+                            if (fixer.RebaseFile(ref value, this.GetOldFolder(), this.GetNewFolder(), this.GetPreValidate(), this.GetDryRun(), out detail, context) && !this.GetDryRun())
                             {
                                 // Stores the value returned through ref by RebaseFile, only when
-                                // RebaseFile returns true and auto-fix is off.
+                                // RebaseFile returns true and this is no dry run.
                                 table.set_Value(fieldName, value);
                                 if (table.Update() != 0)
                                 {

@@ -16,8 +16,8 @@ public class ProjectValidatorTests
         table.Rows.Add("missing", false);
 
         ProjectValidator validator = new ProjectValidator(workspace, table, FixMode.ReportOnly, CheckLevel.AllLinks);
-        validator.SetFolderPath(string.Empty);
-        validator.SetSearchPath(string.Empty);
+        validator.SetOldFolder(string.Empty);
+        validator.SetNewFolder(string.Empty);
         Assert.True(validator.Run());
         Assert.Null(validator.GetLastMessage());
         Assert.EndsWith(StringResources.tk(0x117a102f) + Environment.NewLine + Environment.NewLine + Environment.NewLine, validator.GetReport());
@@ -40,8 +40,8 @@ public class ProjectValidatorTests
         Assert.Contains(folder + "/old/{a}.txt", links.GetReport());
 
         ProjectValidator fields = new ProjectValidator(new Updater(folder), new DataTable(), FixMode.Rewrite, CheckLevel.PathFields);
-        fields.SetFolderPath(folder + "/old/");
-        fields.SetSearchPath(folder + "/new/");
+        fields.SetOldFolder(folder + "/old/");
+        fields.SetNewFolder(folder + "/new/");
         Assert.True(Check(fields, "CheckFields", entry));
         Assert.Contains(folder + "/new/{b}.txt", fields.GetReport());
         Assert.Contains("new/{b}.txt", File.ReadAllText(tablePath));
