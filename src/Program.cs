@@ -29,7 +29,7 @@ internal static class Program
             checker.SetProductName(Application.ProductName);
             checker.SetLatestVersion(Application.ProductVersion);
             checker.SetMinimumVersion(Application.ProductVersion);
-            checker.SetDownloadUrl(Path.Combine(Application.StartupPath, "Program.ini"));
+            checker.SetSettingsFilePath(Path.Combine(Application.StartupPath, "Program.ini"));
             checker.SetUpdateInfoUrl(ConfigurationManager.AppSettings["UpdateInfoUrl"]);
             if (!checker.ShouldPrompt())
             {

@@ -28,7 +28,7 @@ internal sealed class UpdateChecker2
     /// <summary>
     /// 設定ファイルのパス
     /// </summary>
-    private string _upDownloadUrl;
+    private string _upSettingsFilePath;
     /// <summary>
     /// 更新情報ファイルのURL
     /// </summary>
@@ -133,18 +133,18 @@ internal sealed class UpdateChecker2
     /// 設定ファイルのパス　を取得します
     /// </summary>
     /// <returns>設定ファイルのパス</returns>
-    public string GetDownloadUrl()
+    public string GetSettingsFilePath()
     {
-        return this._upDownloadUrl;
+        return this._upSettingsFilePath;
     }
     /// <summary>
     /// 設定ファイルのパス　を設定します
     /// </summary>
     /// <param name="fpVal">設定ファイルのパス</param>
     /// <returns>なし</returns>
-    public void SetDownloadUrl(string fpVal)
+    public void SetSettingsFilePath(string fpVal)
     {
-        this._upDownloadUrl = fpVal;
+        this._upSettingsFilePath = fpVal;
     }
     /// <summary>
     /// 更新情報ファイルのURL　を取得します
@@ -400,7 +400,7 @@ internal sealed class UpdateChecker2
     {
         // 戻り値
         bool bResult = false;
-        IniFile ObjIniFile = new IniFile(this.GetDownloadUrl());
+        IniFile ObjIniFile = new IniFile(this.GetSettingsFilePath());
         this.SetSavedVersion(ObjIniFile.ReadString(StringResources.tk(293229273), StringResources.tk(293229093), string.Empty));
         this.SetStoredCheckDate(this.ParseDate(ObjIniFile.ReadString(StringResources.tk(293229273), StringResources.tk(293229065), string.Empty)));
         this.SetStatus(ObjIniFile.ReadString(StringResources.tk(293229273), StringResources.tk(293229077), string.Empty));
@@ -559,7 +559,7 @@ internal sealed class UpdateChecker2
     {
         // 戻り値
         bool bResult = false;
-        IniFile ObjIniFile = new IniFile(this.GetDownloadUrl());
+        IniFile ObjIniFile = new IniFile(this.GetSettingsFilePath());
         ObjIniFile.WriteString(StringResources.tk(293229273), StringResources.tk(293229093), this.GetSavedVersion());
         ObjIniFile.WriteString(StringResources.tk(293229273), StringResources.tk(293229065), this.FormatDate(this.GetStoredCheckDate()));
         bResult = true;

@@ -13,20 +13,20 @@ internal sealed class UpdatePromptForm : System.Windows.Forms.Form
     /// <summary>
     /// 指定した情報
     /// </summary>
-    private UpdateChecker2 _upInstance;
+    private UpdateChecker2 _upChecker;
     /// <summary>
     /// 指定した情報　を取得します
     /// </summary>
     public UpdateChecker2 GetChecker()
     {
-        return this._upInstance;
+        return this._upChecker;
     }
     /// <summary>
     /// 指定した情報　を設定します
     /// </summary>
     public void SetChecker(UpdateChecker2 fpVal)
     {
-        this._upInstance = fpVal;
+        this._upChecker = fpVal;
     }
     /// <summary>
     /// メイン・メッセージ
@@ -47,22 +47,22 @@ internal sealed class UpdatePromptForm : System.Windows.Forms.Form
         this._upMainMessage = fpVal;
     }
     /// <summary>
-    /// サブ・メッセージ
+    /// リンクURL
     /// </summary>
-    private string _upSubMessage;
+    private string _upLinkUrl;
     /// <summary>
-    /// サブ・メッセージ　を取得します
+    /// リンクURL　を取得します
     /// </summary>
     public string GetLinkUrl()
     {
-        return this._upSubMessage;
+        return this._upLinkUrl;
     }
     /// <summary>
-    /// サブ・メッセージ　を設定します
+    /// リンクURL　を設定します
     /// </summary>
     public void SetLinkUrl(string fpVal)
     {
-        this._upSubMessage = fpVal;
+        this._upLinkUrl = fpVal;
     }
     #endregion
     #region 外部イベント
@@ -310,7 +310,7 @@ internal sealed class UpdatePromptForm : System.Windows.Forms.Form
     private void InitializeDialog()
     {
         this.MsgMessageLabel.Text = this.GetMessage();
-        // サブ・メッセージがある場合のみ表示する
+        // リンクURLがある場合のみ表示する
         bool bVisible = !string.IsNullOrEmpty(this.GetLinkUrl()) ? true : false;
         this.LnkURLCaptionLabel.Visible = bVisible;
         this.LnkURLLinkLabel.Visible = bVisible;

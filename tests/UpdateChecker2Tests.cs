@@ -11,7 +11,7 @@ public class UpdateChecker2Tests
         checker.SetProductName("Program");
         checker.SetLatestVersion("1.0");
         checker.SetMinimumVersion("1.0");
-        checker.SetDownloadUrl(Path.Combine(this.folder, "Program.ini"));
+        checker.SetSettingsFilePath(Path.Combine(this.folder, "Program.ini"));
         checker.SetUpdateInfoUrl(new System.Uri(Path.Combine(this.folder, updateFile)).AbsoluteUri);
         return checker;
     }
