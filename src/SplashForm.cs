@@ -86,7 +86,7 @@ internal sealed class SplashForm : Form
         this.statusLabel = new System.Windows.Forms.Label();
         panel.SuspendLayout();
         this.SuspendLayout();
-        //UI01 - Alterando visual do painel.
+        //Alterando visual do painel.
         panel.BorderStyle = BorderStyle.FixedSingle;
         panel.Controls.Add(linkLabel);
         panel.Controls.Add(statusLabel);
@@ -95,7 +95,7 @@ internal sealed class SplashForm : Form
         panel.Name = "Panel1";
         panel.Size = new System.Drawing.Size(325, 70);
         panel.TabIndex = 0;
-        //UI02 - Alterando visual do linklabel "clique aqui..."
+        //Alterando visual do linklabel "clique aqui..."
         linkLabel.AutoSize = true;
         linkLabel.LinkBehavior = System.Windows.Forms.LinkBehavior.NeverUnderline;
         linkLabel.Location = new System.Drawing.Point(136, 47);
@@ -105,14 +105,14 @@ internal sealed class SplashForm : Form
         linkLabel.TabStop = true;
         linkLabel.Text = "clique aqui";
         linkLabel.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(OnLinkClicked);
-        //UI03 - Alterando visual do label de texto.
+        //Alterando visual do label de texto.
         statusLabel.Location = new System.Drawing.Point(3, 28);
         statusLabel.Name = "Label1";
         statusLabel.Size = new System.Drawing.Size(317, 15);
         statusLabel.TabIndex = 0;
         statusLabel.Text = @"©2009 Dordalia Solutions. All rights reserved.";
         statusLabel.TextAlign = System.Drawing.ContentAlignment.TopCenter;
-        //UI04 - Alterando visual do form inteiro.
+        //Alterando visual do form inteiro.
         this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
         this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
         this.BackColor = System.Drawing.Color.White;
