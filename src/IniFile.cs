@@ -18,12 +18,11 @@ internal class IniFile
 
 	public virtual string ReadString(string section, string key, string defaultValue)
 	{
-		string result = defaultValue;
 		// Both the buffer and the size passed in are 32767 characters, and longer values come back
 		// cut short.
 		StringBuilder stringBuilder = new StringBuilder(32767);
 		GetPrivateProfileString(section, key, defaultValue, stringBuilder, 32767, filePath);
-		return result = stringBuilder.ToString();
+		return stringBuilder.ToString();
 	}
 
 	public virtual int ReadInt(string section, string key, int defaultValue)
@@ -50,7 +49,7 @@ internal class IniFile
 		{
 			// Only the exact text "False" reads as false. Any other non-empty text, including
 			// "false" or "0", reads as true.
-			result = !(text == "False");
+			result = text != "False";
 		}
 		return result;
 	}
@@ -71,33 +70,29 @@ internal class IniFile
 
 	public virtual bool WriteString(string section, string key, string value)
 	{
-		bool result = false;
-		return result = WritePrivateProfileString(section, key, value, filePath) != 0;
+		return WritePrivateProfileString(section, key, value, filePath) != 0;
 	}
 
 	public virtual bool WriteInt(string section, string key, int value)
 	{
-		bool result = false;
-		return result = WritePrivateProfileString(section, key, value.ToString(), filePath) != 0;
+		return WritePrivateProfileString(section, key, value.ToString(), filePath) != 0;
 	}
 
 	public virtual bool WriteBool(string section, string key, bool value)
 	{
-		bool result = false;
 		// These spellings match what ReadBool checks for, so a written value reads back the same.
 		string lpString = "False";
 		if (value)
 		{
 			lpString = "True";
 		}
-		return result = WritePrivateProfileString(section, key, lpString, filePath) != 0;
+		return WritePrivateProfileString(section, key, lpString, filePath) != 0;
 	}
 
 	public virtual bool WriteDecimal(string section, string key, decimal value)
 	{
-		bool result = false;
 		// This uses the current culture, as ReadDecimal's parse does.
-		return result = WritePrivateProfileString(section, key, value.ToString(), filePath) != 0;
+		return WritePrivateProfileString(section, key, value.ToString(), filePath) != 0;
 	}
 
 	public string GetFilePath()

@@ -92,12 +92,10 @@ internal sealed class KeyValueStore
     /// <returns>改行区切りの文字列</returns>
     public string ToText()
     {
-        string szValue = default(string);
         string szResult = string.Empty;
         foreach (string szKey in this.ObjOriginalData)
         {
-            szValue = szKey;
-            szResult = szResult + szValue + System.Environment.NewLine;
+            szResult = szResult + szKey + System.Environment.NewLine;
         }
         return szResult;
     }
@@ -108,7 +106,7 @@ internal sealed class KeyValueStore
     public void LoadFromText(string fpKeyValue)
     {
         this.Clear();
-        string[] szKeys = (fpKeyValue.Split(new string[] { System.Environment.NewLine }, System.StringSplitOptions.RemoveEmptyEntries));
+        string[] szKeys = fpKeyValue.Split(new string[] { System.Environment.NewLine }, System.StringSplitOptions.RemoveEmptyEntries);
         foreach (string szKey in szKeys)
         {
             this.ObjOriginalData.Add(szKey);

@@ -62,7 +62,7 @@ public sealed class LockableTabControl : TabControl
     public void OnSelecting(object sender, TabControlCancelEventArgs e)
     {
         // Cancels only user Selecting actions, and never in the designer.
-        if ((!this.allowSelection && !base.DesignMode) && (!this.selectingByCode && (e.Action == TabControlAction.Selecting)))
+        if (!this.allowSelection && !base.DesignMode && !this.selectingByCode && e.Action == TabControlAction.Selecting)
         {
             e.Cancel = true;
         }
@@ -90,8 +90,7 @@ public sealed class LockableTabControl : TabControl
 
     protected override void Dispose(bool disposing)
     {
-        bool flag = disposing;
-        if (flag && (this != null))
+        if (disposing)
         {
             this.Selecting -= new TabControlCancelEventHandler(this.OnSelecting);
         }

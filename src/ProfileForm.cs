@@ -107,8 +107,8 @@ void btnXPNo_Click() {
   DialogResult = DialogResult.Cancel;
 }
 void FormPreview_KeyDown(object sender, KeyEventArgs e) {
-  if (e.KeyValue==13) tsbXPYes.PerformClick();
-  if (e.KeyValue==27) tsbXPNo.PerformClick();
+  if (e.KeyCode==Keys.Enter) tsbXPYes.PerformClick();
+  if (e.KeyCode==Keys.Escape) tsbXPNo.PerformClick();
 }
 void tsbExportToFile_Click(object sender, EventArgs e) {
  tsbExportToFile_Click();

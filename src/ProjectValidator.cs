@@ -212,15 +212,10 @@ internal sealed class ProjectValidator
             entries.Add(string.Format(StringResources.tk(0x117a16e5), this.projectPath, name));
             // Each recent folder adds 14 entries to the 18 fixed ones. Three folders give 18 + 3 ×
             // 14 = 60 entries, which is the total shown in the status text.
-            string prefix = string.Empty;
-            using (List<string>.Enumerator enumerator = this.GetWorkspace().GetRecentFolders(this.projectPath, false, DateTime.MinValue).GetEnumerator())
+            foreach (string folder in this.GetWorkspace().GetRecentFolders(this.projectPath, false, DateTime.MinValue))
             {
-                while (enumerator.MoveNext())
-                {
-                    string folder = enumerator.Current;
-                    prefix = string.Format(StringResources.tk(0x117a161c), this.projectPath, folder);
-                    this.AddTableEntries(ref entries, prefix, folder, name);
-                }
+                string prefix = string.Format(StringResources.tk(0x117a161c), this.projectPath, folder);
+                this.AddTableEntries(ref entries, prefix, folder, name);
             }
         }
         int index = 1;

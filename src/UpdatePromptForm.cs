@@ -311,7 +311,7 @@ internal sealed class UpdatePromptForm : System.Windows.Forms.Form
     {
         this.MsgMessageLabel.Text = this.GetMessage();
         // リンクURLがある場合のみ表示する
-        bool bVisible = !string.IsNullOrEmpty(this.GetLinkUrl()) ? true : false;
+        bool bVisible = !string.IsNullOrEmpty(this.GetLinkUrl());
         this.LnkURLCaptionLabel.Visible = bVisible;
         this.LnkURLLinkLabel.Visible = bVisible;
         this.LnkURLLinkLabel.Text = this.GetLinkUrl();
