@@ -14,10 +14,10 @@ internal sealed class ProjectProcessor
 
     private System.Text.StringBuilder log;
     private string basePath;
-    private bool silent;
-    private bool cancelled;
-    private string outputFolder;
-    private string projectName;
+    private bool dryRun;
+    private bool preValidate;
+    private string newFolder;
+    private string oldFolder;
     private string statusMessage;
     private DataTable pageTable;
     private PageSettings settings;
@@ -77,37 +77,37 @@ internal sealed class ProjectProcessor
     {
         return log.ToString();
     }
-    public bool GetCancelled()
+    public bool GetPreValidate()
     {
-        return cancelled;
+        return preValidate;
     }
-    public void SetCancelled(bool value)
+    public void SetPreValidate(bool value)
     {
-        cancelled = value;
+        preValidate = value;
     }
-    public bool GetSilent()
+    public bool GetDryRun()
     {
-        return silent;
+        return dryRun;
     }
-    public void SetSilent(bool value)
+    public void SetDryRun(bool value)
     {
-        silent = value;
+        dryRun = value;
     }
-    public string GetProjectName()
+    public string GetOldFolder()
     {
-        return projectName;
+        return oldFolder;
     }
-    public void SetProjectName(string value)
+    public void SetOldFolder(string value)
     {
-        projectName = value;
+        oldFolder = value;
     }
-    public string GetOutputFolder()
+    public string GetNewFolder()
     {
-        return outputFolder;
+        return newFolder;
     }
-    public void SetOutputFolder(string value)
+    public void SetNewFolder(string value)
     {
-        outputFolder = value;
+        newFolder = value;
     }
     public string GetStatusMessage()
     {
@@ -123,17 +123,17 @@ internal sealed class ProjectProcessor
     public bool Run()
     {
         // Returns false only when a directory fails. Stopping on StopRequested still writes the
-        // footer and returns true. GetProjectName and GetOutputFolder must be non-null before this
+        // footer and returns true. GetOldFolder and GetNewFolder must be non-null before this
         // call, because both are trimmed first.
         bool rtn = false;
         //Montando o cabeçalho do log
         AppendLog(string.Format(Strings.rg(716087296), DateTime.Now.ToString(), (GetMode() == RunMode.foto) ? Strings.rg(716090057) : Strings.rg(716089882)));
         AppendLog(string.Empty);
-        //Normaliza o nome do projeto e a pasta de saída.
-        SetProjectName(GetProjectName().Trim());
-        SetProjectName(PathHelper.PathUtil.EnsureTrailingSeparator(GetProjectName()));
-        SetOutputFolder(GetOutputFolder().Trim());
-        SetOutputFolder(PathHelper.PathUtil.EnsureTrailingSeparator(GetOutputFolder()));
+        //Normaliza a pasta antiga e a pasta nova.
+        SetOldFolder(GetOldFolder().Trim());
+        SetOldFolder(PathHelper.PathUtil.EnsureTrailingSeparator(GetOldFolder()));
+        SetNewFolder(GetNewFolder().Trim());
+        SetNewFolder(PathHelper.PathUtil.EnsureTrailingSeparator(GetNewFolder()));
         //Percorre o datatable com a lista de diretórios a serem processados
         foreach (System.Data.DataRow dr in GetPageTable().Rows)
         {
@@ -320,10 +320,10 @@ internal sealed class ProjectProcessor
                     }//fim do IF do retorno Tabela com WHERE
                     else //Processa regra do tipo Postcode
                     {
-                        // The record is written only when RebaseEntries returns true and silent is
-                        // off. In silent mode the item is still logged but the table stays
+                        // The record is written only when RebaseEntries returns true and this is no
+                        // dry run. In a dry run the item is still logged but the table stays
                         // unchanged. logItem is always assigned, since it is an out argument.
-                        if (aRegras.RebaseEntries(GetProjectName(), GetOutputFolder(), GetCancelled(), GetSilent(), out logItem, logPrefixoDoItem) && GetSilent() == false)  //Se a regra retornar true, a url deve ser atualizada.
+                        if (aRegras.RebaseEntries(GetOldFolder(), GetNewFolder(), GetPreValidate(), GetDryRun(), out logItem, logPrefixoDoItem) && GetDryRun() == false)  //Se a regra retornar true, a url deve ser atualizada.
                         {
                             //Obtém a nova url corrigida
                             meurl = aRegras.DescribeEntries(); 
@@ -430,7 +430,7 @@ internal sealed class ProjectProcessor
                         {
                             // RebaseFile changes sCampoValor in place. set_Value then stores that
                             // new value under the same field name it was read from.
-                            if (aRegras.RebaseFile(ref sCampoValor, GetProjectName(), GetOutputFolder(), GetCancelled(), GetSilent(), out logItem, logPrefixoDoItem) && GetSilent() == false)  //Se a regra retornar true, o valor deve ser atualizado.
+                            if (aRegras.RebaseFile(ref sCampoValor, GetOldFolder(), GetNewFolder(), GetPreValidate(), GetDryRun(), out logItem, logPrefixoDoItem) && GetDryRun() == false)  //Se a regra retornar true, o valor deve ser atualizado.
                             {
                                 tB1.set_Value(sValorOriginalACampo, sCampoValor);
 
