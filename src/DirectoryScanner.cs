@@ -38,9 +38,9 @@ internal sealed class DirectoryScanner
     {
         return lastPath;
     }
-    private void SetLastPath(string FODirList)
+    private void SetLastPath(string value)
     {
-        lastPath = FODirList;
+        lastPath = value;
     }
 
     #endregion Accessors 
@@ -55,20 +55,20 @@ internal sealed class DirectoryScanner
         //Montando o datatable contendo os diretórios da mídia a serem processados
         string[] sDirs = System.IO.Directory.GetDirectories(GetProject().Settings.GetRootFolderPath(), Strings.rg(716087536));
         //Percorre o array adicionando cada diretório
-        foreach (string sBackSlash1 in sDirs)
+        foreach (string sDiretorio in sDirs)
         {
             System.Data.DataRow dr = GetRows().NewRow();
 
             // A new guid is made on every scan, so rows from separate scans never share an id.
             dr[Strings.rg(716086656)] = Guid.NewGuid();    //Cria um ID deste diretório
-            FolderInfo dFoto = new FolderInfo(string.Format(Strings.rg(716087523), PathHelper.PathUtil.EnsureTrailingSeparator(sBackSlash1)));
+            FolderInfo dFoto = new FolderInfo(string.Format(Strings.rg(716087523), PathHelper.PathUtil.EnsureTrailingSeparator(sDiretorio)));
             dr[Strings.rg(716089647)] = dFoto.ReadString(Strings.rg(716087511), Strings.rg(716087348), Strings.rg(716087321));
             dr[Strings.rg(716091787)] = dFoto.ReadString(Strings.rg(716087511), Strings.rg(716087319), string.Empty);
             dFoto.Release();
 
             // Substring(1) drops the first character of GetLastPartWithSeparator's result. An empty
             // result throws ArgumentOutOfRangeException.
-            dr[Strings.rg(716089614)] = PathHelper.PathUtil.GetLastPartWithSeparator(sBackSlash1).Substring(1);
+            dr[Strings.rg(716089614)] = PathHelper.PathUtil.GetLastPartWithSeparator(sDiretorio).Substring(1);
             // New rows start unflagged, and Run skips them until this column is set true.
             dr[Strings.rg(716089716)] = false;
 

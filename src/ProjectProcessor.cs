@@ -28,9 +28,9 @@ internal sealed class ProjectProcessor
 
     #region Constructors (1) 
 
-    public ProjectProcessor(ConfigData agendamento, DataTable tabelaDDBE, PageSettings tipoProcessamento, RunMode tipoItem)
+    public ProjectProcessor(ConfigData projeto, DataTable tabelaDDBE, PageSettings tipoProcessamento, RunMode tipoItem)
     {
-        SetProject(agendamento);
+        SetProject(projeto);
         SetPageTable(tabelaDDBE);
         SetSettings(tipoProcessamento);
         SetMode(tipoItem);
@@ -464,22 +464,22 @@ internal sealed class ProjectProcessor
     /// Adds fourteen entries for one guid. Each format gets the instructions as {0}, the directory
     /// as {1} and the guid as {2}.
     /// </summary>
-    private void AddLinkInfos(ref System.Collections.Generic.List<string> comandosSQL, string instrucoesProc, string guidSQL, string sSuffix)
+    private void AddLinkInfos(ref System.Collections.Generic.List<string> linkInfos, string instrucoes, string guid, string diretorio)
     {
-        comandosSQL.Add(string.Format(Strings.rg(716103575), instrucoesProc, sSuffix, guidSQL));
-        comandosSQL.Add(string.Format(Strings.rg(716103643), instrucoesProc, sSuffix, guidSQL));
-        comandosSQL.Add(string.Format(Strings.rg(716103436), instrucoesProc, sSuffix, guidSQL));
-        comandosSQL.Add(string.Format(Strings.rg(716103506), instrucoesProc, sSuffix, guidSQL));
-        comandosSQL.Add(string.Format(Strings.rg(716101805), instrucoesProc, sSuffix, guidSQL));
-        comandosSQL.Add(string.Format(Strings.rg(716101880), instrucoesProc, sSuffix, guidSQL));
-        comandosSQL.Add(string.Format(Strings.rg(716101688), instrucoesProc, sSuffix, guidSQL));
-        comandosSQL.Add(string.Format(Strings.rg(716101721), instrucoesProc, sSuffix, guidSQL));
-        comandosSQL.Add(string.Format(Strings.rg(716102056), instrucoesProc, sSuffix, guidSQL));
-        comandosSQL.Add(string.Format(Strings.rg(716102140), instrucoesProc, sSuffix, guidSQL));
-        comandosSQL.Add(string.Format(Strings.rg(716101909), instrucoesProc, sSuffix, guidSQL));
-        comandosSQL.Add(string.Format(Strings.rg(716102318), instrucoesProc, sSuffix, guidSQL));
-        comandosSQL.Add(string.Format(Strings.rg(716102390), instrucoesProc, sSuffix, guidSQL));
-        comandosSQL.Add(string.Format(Strings.rg(716102200), instrucoesProc, sSuffix, guidSQL));
+        linkInfos.Add(string.Format(Strings.rg(716103575), instrucoes, diretorio, guid));
+        linkInfos.Add(string.Format(Strings.rg(716103643), instrucoes, diretorio, guid));
+        linkInfos.Add(string.Format(Strings.rg(716103436), instrucoes, diretorio, guid));
+        linkInfos.Add(string.Format(Strings.rg(716103506), instrucoes, diretorio, guid));
+        linkInfos.Add(string.Format(Strings.rg(716101805), instrucoes, diretorio, guid));
+        linkInfos.Add(string.Format(Strings.rg(716101880), instrucoes, diretorio, guid));
+        linkInfos.Add(string.Format(Strings.rg(716101688), instrucoes, diretorio, guid));
+        linkInfos.Add(string.Format(Strings.rg(716101721), instrucoes, diretorio, guid));
+        linkInfos.Add(string.Format(Strings.rg(716102056), instrucoes, diretorio, guid));
+        linkInfos.Add(string.Format(Strings.rg(716102140), instrucoes, diretorio, guid));
+        linkInfos.Add(string.Format(Strings.rg(716101909), instrucoes, diretorio, guid));
+        linkInfos.Add(string.Format(Strings.rg(716102318), instrucoes, diretorio, guid));
+        linkInfos.Add(string.Format(Strings.rg(716102390), instrucoes, diretorio, guid));
+        linkInfos.Add(string.Format(Strings.rg(716102200), instrucoes, diretorio, guid));
     }
 
     #endregion Methods 
