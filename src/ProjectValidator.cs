@@ -336,7 +336,7 @@ internal sealed class ProjectValidator
                             table.set_LinksValue(StringResources.tk(0x117a0a04), link);
                             if (table.Update() != 0)
                             {
-                                this.SetLastMessage(string.Format(StringResources.tk(0x117a0a14), new object[0]));
+                                this.SetLastMessage(string.Format(StringResources.tk(0x117a0a14)));
                                 failed = true;
                                 break;
                             }
@@ -419,7 +419,7 @@ internal sealed class ProjectValidator
                                 table.set_Value(fieldName, value);
                                 if (table.Update() != 0)
                                 {
-                                    this.SetLastMessage(string.Format(StringResources.tk(0x117a0a14), new object[0]));
+                                    this.SetLastMessage(string.Format(StringResources.tk(0x117a0a14)));
                                     failed = true;
                                     break;
                                 }
